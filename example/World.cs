@@ -10,6 +10,13 @@ public class World
     public static readonly ThingDef Human = new() { defName = "Human", thingClass = typeof(Pawn), humanlike = true, body = { Torso, Head, Brain, Arm, Hand } };
     public static readonly ThingDef Dog = new() { defName = "Dog", thingClass = typeof(Pawn), body = { Torso, Head, Brain } };
 
+    public static readonly ThingDef Bolt = new() { defName = "Bolt", thingClass = typeof(Bullet) }, Rock = new() { defName = "Rock" };
+
+    public static readonly AbilityDef Heal = new() { defName = "Heal", comps = { new CompProperties_AbilityHeal() } };
+    public static readonly AbilityDef Jump = new() { defName = "Jump", comps = { new CompProperties_AbilityJump() } };
+    public static readonly AbilityDef LaunchBolt = new() { defName = "LaunchBolt", comps = { new CompProperties_LaunchProjectile { projectileDef = Bolt } } };
+    public static readonly AbilityDef ThrowRock = new() { defName = "ThrowRock", comps = { new CompProperties_LaunchProjectile { projectileDef = Rock } } };
+
     public static readonly HediffDef Scar = new() { defName = "Scar" };
     public static readonly HediffDef MissingPart = new() { defName = "MissingPart", hediffClass = typeof(Hediff_MissingPart), isBad = true };
     public static readonly HediffDef RegenerationComa = new() { defName = "RegenerationComa" };
