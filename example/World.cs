@@ -1,4 +1,5 @@
 // The game's part: the defs it would load from the mod's XML, a map and pawns, made in code.
+using System.Xml.Linq;
 using ET_Homunculus;
 using RimWorld;
 using Verse;
@@ -21,6 +22,16 @@ public class World
     public static readonly HediffDef MissingPart = new() { defName = "MissingPart", hediffClass = typeof(Hediff_MissingPart), isBad = true };
     public static readonly HediffDef RegenerationComa = new() { defName = "RegenerationComa" };
 
+    public static readonly HediffDef Tier1 = new() { defName = "Tier1" }, Tier2 = new() { defName = "Tier2" };
+    public static readonly CompProperties_UseEffectAddHediff Item1 = new() { hediffDef = Tier1, allowedRaces = ["Human"], blockedByHediffs = [Tier2] },
+        Item2 = new() { hediffDef = Tier2, replacesHediffs = [Tier1] }, NoHediffItem = new();
+
+    public static readonly HediffDef Overlay = new() { defName = "Overlay", comps = { new HediffCompProperties_Overlay { texPath = "Things/Homunculus/Overlay" } } };
+    public static readonly HediffDef Claws = new() { defName = "Claws", comps = { new HediffCompProperties_AddVerb { verbProps =
+        [new() { verbClass = typeof(Verb_Shoot), label = "scratch" }, new() { verbClass = typeof(Verb_Shoot), label = "bite" }] } } };
+    public static readonly HediffDef Deathless = new() { defName = "Deathless", comps = { new HediffCompProperties_Deathless() } };
+    public static readonly HediffDef AnimalGift = new() { defName = "AnimalGift", comps = { new HediffCompProperties_GiveAbilityAnimal { abilityDefs = [Jump, LaunchBolt] } } };
+
     public readonly Map map = new(40, 40) { walls = { new IntVec3(12, 0, 10) } };
 
     static World()
@@ -33,6 +44,24 @@ public class World
         var pawn = (Pawn)ThingMaker.MakeThing(race);
         pawn.label = label;
         return (Pawn)GenSpawn.Spawn(pawn, new IntVec3(x, 0, z), map);
+    }
+
+    /// <summary>Uses an item as the game does: its effect runs only when the pawn is accepted.</summary>
+    public static AcceptanceReport Use(CompProperties_UseEffectAddHediff item, Pawn pawn)
+    {
+        var comp = (CompUseEffect)Activator.CreateInstance(item.compClass);
+        comp.props = item;
+        AcceptanceReport report = comp.CanBeUsedBy(pawn);
+        if (report.Accepted)
+            comp.DoEffect(pawn);
+        return report;
+    }
+
+    public static string Save(HediffComp comp)
+    {
+        var node = new XElement("comp");
+        Scribe.Run(LoadSaveMode.Saving, node, comp.CompExposeData);
+        return node.ToString(SaveOptions.DisableFormatting);
     }
 
     public static string Hediffs(Pawn pawn) => pawn.health.hediffSet.hediffs.Count == 0 ? "none" : string.Join(", ", pawn.health.hediffSet.hediffs);
