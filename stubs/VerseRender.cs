@@ -112,13 +112,11 @@ namespace Verse
         public List<Graphic> graphics;
         public GraphicMeshSet meshSet;
         protected readonly Pawn pawn;
-        protected readonly PawnRenderTree tree;
 
         public PawnRenderNode(Pawn pawn, PawnRenderNodeProperties props, PawnRenderTree tree)
         {
             this.pawn = pawn;
             Props = props;
-            this.tree = tree;
         }
 
         public PawnRenderNodeProperties Props { get; }
